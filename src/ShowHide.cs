@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class ShowHide : MonoBehaviour {
+	public GameObject[] menu; 
+	public GameObject btn1;
+	public GameObject btn2;
+
+	bool b;
+	int i;
+	void Update () {
+		b=false;
+		// Buttons stay shown while any menu object is active; btn2 may be left unset.
+		foreach(GameObject f in menu){ if(f.activeSelf){b=true;}}
+		
+		if(b==true){
+			if(!btn1.activeSelf){btn1.SetActive(true);}
+			if(btn2!=null&&!btn2.activeSelf){btn2.SetActive(true);}
+		}else{
+			if(btn1.activeSelf){btn1.SetActive(false);}
+			if(btn2!=null&&btn2.activeSelf){btn2.SetActive(false);}
+		}
+		
+	}
+}
