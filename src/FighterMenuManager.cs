@@ -151,6 +151,8 @@ public class FighterMenuManager : MonoBehaviour
             fightersManager[i] = persons[i].GetComponent<FighterManager>();
             fightersManager[i].idFighterModel = i;
             fightersManager[i].isPlayer = true;
+            personsEnemy[i].GetComponent<FighterManager>().idFighterModel = i;
+            personsEnemy[i].GetComponent<FighterManager>().isPlayer = false;
         }
 
         // Load runs last because it fills personsBought and calls into fightersManager, both sized
@@ -575,11 +577,10 @@ public class FighterMenuManager : MonoBehaviour
                 case 0:
                     int h = fightersManager[idModelSelected].healthLvl;
                     int maxH = fightersManager[idModelSelected].healthLvlMax;
-                    // The price is looked up at the current level before the max check.
-                    int ph = fightersManager[idModelSelected].statPrice[h];
-                    if (h < maxH && money >= ph)
+                    // The price is looked up only below the top level, where statPrice[h] exists.
+                    if (h < maxH && money >= fightersManager[idModelSelected].statPrice[h])
                     {
-                        money -= ph;
+                        money -= fightersManager[idModelSelected].statPrice[h];
                         fightersManager[idModelSelected].healthLvl++;
                         Save();
                         UpgradeAds();
@@ -590,10 +591,9 @@ public class FighterMenuManager : MonoBehaviour
                 case 1:
                     int d = fightersManager[idModelSelected].damageLvl;
                     int maxD = fightersManager[idModelSelected].damageLvlMax;
-                    int pd = fightersManager[idModelSelected].statPrice[d];
-                    if (d < maxD && money >= pd)
+                    if (d < maxD && money >= fightersManager[idModelSelected].statPrice[d])
                     {
-                        money -= pd;
+                        money -= fightersManager[idModelSelected].statPrice[d];
                         fightersManager[idModelSelected].damageLvl++;
                         Save();
                         UpgradeAds();
@@ -767,6 +767,7 @@ public class FighterMenuManager : MonoBehaviour
             }
 
             fightersManager[i].Load();
+            personsEnemy[i].GetComponent<FighterManager>().Load();
         }
 
         for (int i = 0; i < locationBought.Length; i++)
