@@ -7,26 +7,28 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
+Console.WriteLine("== start");
 Application.LoadLevel(0);
 Scenes.Frames();
-Print("start");
+Print();
 foreach (string click in args) {
+	Console.WriteLine("== " + click);
 	try {
 		Scenes.Click(click);
 	} catch (ArgumentException e) {
 		Console.WriteLine(e.Message);
 		return 1;
 	}
-	Print(click);
+	Print();
 }
 // The engine saves PlayerPrefs when the game quits.
 PlayerPrefs.Save();
 return 0;
 
-static void Print(string title) {
-	Console.WriteLine("== " + title);
+static void Print() {
 	List<Image> sized = SceneHost.live.Select(g => g.GetComponent<WidthImageAtText>()).Where(w => w != null).Select(w => w.bg).ToList();
 	foreach (GameObject root in SceneHost.live.Where(g => g.transform.parent == null && g.activeSelf).ToList()) { Show(root, "", sized); }
+	if (UFE.GetPlayer1() != null) { Console.WriteLine("Fight: player 1 life " + UFE.GetPlayer1().currentLifePoints); }
 	if (Application.loadedLevel == 0) {
 		Console.WriteLine("Camera: " + Scenes.camera.position);
 		Console.WriteLine("Fog: " + RenderSettings.fogColor);

@@ -65,9 +65,9 @@ public static class Scenes {
 		return t;
 	}
 	// A button with its label under it.
-	static Button Btn(string name, Transform parent) {
+	static Button Btn(string name, Transform parent, string label = "") {
 		Button b = Add<Button>(name, parent);
-		Add<Text>(name + "Label", b.transform);
+		Add<Text>(name + "Label", b.transform).text = label;
 		return b;
 	}
 	// A label under a parent that is shown or hidden with it.
@@ -125,8 +125,7 @@ public static class Scenes {
 		m.priceCustomObjectText = m.customizeModules.Select(c => Add<Text>(c.name.Replace("Module", "Price"), c.transform)).ToArray();
 		m.lockedInfo = Add<Text>("LockedInfo", settings).gameObject;
 		m.lockedInfo.GetComponent<Text>().text = "buy this fighter to customize it";
-		m.buttonCastomize = Btn("CustomizeButton", settings).gameObject;
-		m.buttonCastomize.GetComponentInChildren<Text>().text = "CUSTOMIZE";
+		m.buttonCastomize = Btn("CustomizeButton", settings, "CUSTOMIZE").gameObject;
 		m.buttonFighter = Btn("FighterButton", settings);
 		m.modelPrice = Price("FighterPrice", settings);
 
@@ -137,8 +136,8 @@ public static class Scenes {
 		m.nameEnemy = Add<Text>("EnemyName", location);
 		m.enemyLevelText = Add<Text>("EnemyLevel", location);
 		m.locationsNameText = Add<Text>("LocationName", location);
-		m.buttonPreviousLocation = Btn("PreviousLocation", location).gameObject;
-		m.buttonNextLocation = Btn("NextLocation", location).gameObject;
+		m.buttonPreviousLocation = Btn("PreviousLocation", location, "<").gameObject;
+		m.buttonNextLocation = Btn("NextLocation", location, ">").gameObject;
 		m.buttonLocation = Btn("LocationButton", location);
 		m.priceLocation = Price("LocationPrice", location);
 		CopyAmount copy = Add<CopyAmount>("MiniHealthBar", location);
@@ -152,11 +151,10 @@ public static class Scenes {
 
 		ShowHide back = canvas.gameObject.AddComponent<ShowHide>();
 		back.menu = new[] { location.gameObject };
-		back.btn1 = Btn("BackButton", canvas).gameObject;
-		back.btn1.GetComponentInChildren<Text>().text = "BACK";
+		back.btn1 = Btn("BackButton", canvas, "BACK").gameObject;
 
 		Cheats cheats = new GameObject("Cheats").AddComponent<Cheats>();
-		cheats.buttons = new[] { Btn("AddMoneyButton", cheats.transform).gameObject, Btn("ResetAllButton", cheats.transform).gameObject };
+		cheats.buttons = new[] { Btn("AddMoneyButton", cheats.transform, "+500").gameObject, Btn("ResetAllButton", cheats.transform, "RESET").gameObject };
 
 		return new[] { canvas.gameObject, menu, camera.gameObject, m.camPos[0].gameObject, m.camPos[1].gameObject, m.camPos[2].gameObject,
 			m.personPose.gameObject, m.personPoseEnemy.gameObject, m.locBox.gameObject, cheats.gameObject };
@@ -167,13 +165,14 @@ public static class Scenes {
 		UFE.StartGame(config);
 		GameObject pause = new GameObject("Pause");
 		pause.AddComponent<PauseAds>();
+		Add<Text>("PauseTitle", pause.transform).text = "PAUSE";
 		pause.SetActive(false);
 		GameObject result = new GameObject("Result");
 		AdsFight ads = result.AddComponent<AdsFight>();
 		ads.fightInfo = Add<Text>("FightInfo", result.transform);
 		ads.rewardText = Add<Text>("Reward", result.transform);
-		Btn("MenuButton", result.transform);
-		Btn("RematchButton", result.transform);
+		Btn("MenuButton", result.transform, "MENU");
+		Btn("RematchButton", result.transform, "REMATCH");
 		result.SetActive(false);
 		return new[] { pause, result };
 	}
