@@ -156,7 +156,7 @@ namespace UnityEngine {
 			parent = p;
 			p?.children.Add(this);
 		}
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+		public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
 	}
 	public class RectTransform : Transform {
 		public Vector2 sizeDelta;
