@@ -501,16 +501,16 @@ public class FighterMenuManager : MonoBehaviour
 
         for (int i = 0; i < persons[idModel].GetComponent<FighterManager>().customize.Length; i++)
         {
-            FighterManager.CustomizeObject customizeM = persons[idModel].GetComponent<FighterManager>().customize[i];
-            if (customizeM.isExist)
+            FighterManager.CustomizeObject customizeObject = persons[idModel].GetComponent<FighterManager>().customize[i];
+            if (customizeObject.isExist)
             {
-                foreach (GameObject obj in customizeM.customObjects)
+                foreach (GameObject obj in customizeObject.customObjects)
                 {
                     obj.SetActive(false);
                 }
                 // The preview index is reset to the equipped one so UpdateUI shows SELECTED.
-                customizeM.idObjectSelected = customizeM.idObject;
-                customizeM.customObjects[customizeM.idObject].SetActive(true);
+                customizeObject.idObjectSelected = customizeObject.idObject;
+                customizeObject.customObjects[customizeObject.idObject].SetActive(true);
             }
         }
     }
@@ -521,46 +521,46 @@ public class FighterMenuManager : MonoBehaviour
     /// </summary>
     public void ChangeCustomizeObject(int idCustomize)
     {
-        FighterManager.CustomizeObject customizeM = persons[idModelSelected].GetComponent<FighterManager>().customize[idCustomize];
-        customizeM.idObjectSelected++;
-        if (customizeM.idObjectSelected >= customizeM.customObjects.Length)
+        FighterManager.CustomizeObject customizeObject = persons[idModelSelected].GetComponent<FighterManager>().customize[idCustomize];
+        customizeObject.idObjectSelected++;
+        if (customizeObject.idObjectSelected >= customizeObject.customObjects.Length)
         {
-            customizeM.idObjectSelected = 0;
+            customizeObject.idObjectSelected = 0;
         }
-        if (customizeM.idObjectSelected < 0)
+        if (customizeObject.idObjectSelected < 0)
         {
-            customizeM.idObjectSelected = customizeM.customObjects.Length - 1;
+            customizeObject.idObjectSelected = customizeObject.customObjects.Length - 1;
         }
 
 
-        foreach (GameObject obj in customizeM.customObjects)
+        foreach (GameObject obj in customizeObject.customObjects)
         {
             obj.SetActive(false);
         }
 
-        customizeM.customObjects[customizeM.idObjectSelected].SetActive(true);
+        customizeObject.customObjects[customizeObject.idObjectSelected].SetActive(true);
 
     }
 
     public void BuyOrSelectCustomizeObject(int idCustomize)
     {
-        FighterManager.CustomizeObject customizeM = persons[idModelSelected].GetComponent<FighterManager>().customize[idCustomize];
+        FighterManager.CustomizeObject customizeObject = persons[idModelSelected].GetComponent<FighterManager>().customize[idCustomize];
         // SELECT
-        if (customizeM.customObjectsBought[customizeM.idObjectSelected])
+        if (customizeObject.customObjectsBought[customizeObject.idObjectSelected])
         {
             // Selecting or buying equips the previewed object. Save writes the customize data of
             // idModelSelected.
-            customizeM.idObject = customizeM.idObjectSelected;
+            customizeObject.idObject = customizeObject.idObjectSelected;
             Save();
         }
         // BUY
-        else if(money >= customizeM.customObjectsPrice[customizeM.idObjectSelected])
+        else if(money >= customizeObject.customObjectsPrice[customizeObject.idObjectSelected])
         {
-            money -= customizeM.customObjectsPrice[customizeM.idObjectSelected];
+            money -= customizeObject.customObjectsPrice[customizeObject.idObjectSelected];
 
-            customizeM.idObject = customizeM.idObjectSelected;
+            customizeObject.idObject = customizeObject.idObjectSelected;
 
-            customizeM.customObjectsBought[customizeM.idObjectSelected] = true;
+            customizeObject.customObjectsBought[customizeObject.idObjectSelected] = true;
 
             Save();
 
@@ -653,24 +653,24 @@ public class FighterMenuManager : MonoBehaviour
 
 
         // CUSTOMIZE
-        FighterManager ff = personsEnemy[randId].GetComponent<FighterManager>();
-        for (int i = 0; i < ff.customize.Length; i++)
+        FighterManager enemyFighter = personsEnemy[randId].GetComponent<FighterManager>();
+        for (int i = 0; i < enemyFighter.customize.Length; i++)
         {
-            FighterManager.CustomizeObject customizeP = ff.customize[i];
-            if (customizeP.isExist)
+            FighterManager.CustomizeObject customizeObject = enemyFighter.customize[i];
+            if (customizeObject.isExist)
             {
-                foreach (GameObject obj in customizeP.customObjects)
+                foreach (GameObject obj in customizeObject.customObjects)
                 {
                     obj.SetActive(false);
                 }
                 // The enemy gets a random object in each existing slot, both previewed and
                 // equipped.
-                customizeP.idObjectSelected = customizeP.idObject = Random.Range(0, customizeP.customObjects.Length);
-                customizeP.customObjects[customizeP.idObjectSelected].SetActive(true);
+                customizeObject.idObjectSelected = customizeObject.idObject = Random.Range(0, customizeObject.customObjects.Length);
+                customizeObject.customObjects[customizeObject.idObjectSelected].SetActive(true);
                 
             }
         }
-        ff.SaveCustomize();
+        enemyFighter.SaveCustomize();
 
         personsEnemy[randId].transform.parent.gameObject.SetActive(true);
 
@@ -699,7 +699,7 @@ public class FighterMenuManager : MonoBehaviour
     /// <summary>
     /// Overwrites damage and life in the shared UFE config asset. Only move set 0 is changed.
     /// </summary>
-    private void SetUfeUpgrades(int idFighter, bool isPLayer = true)
+    private void SetUfeUpgrades(int idFighter, bool isPlayer = true)
     {
         CharacterInfo character = Ufe_Config.characters[idFighter];
 
@@ -711,11 +711,11 @@ public class FighterMenuManager : MonoBehaviour
                 {
                     // Every hit of a move takes its base from the first hit's strength. The enemy
                     // base is cut to 90%.
-                    float damRe = DamageReroll(character.moves[0].attackMoves[i].hits[0].hitStrength) * (isPLayer ? 1f : 0.9f);
+                    float baseDamage = BaseDamage(character.moves[0].attackMoves[i].hits[0].hitStrength) * (isPlayer ? 1f : 0.9f);
                     // Player: base plus base times damageLvl / 10. Medium at damageLvl 4 gives 10
                     // + 4 = 14. Enemy: base plus 2 per level. Heavy at enemyLevel 3 gives 13.5 + 6
                     // = 19.5.
-                    character.moves[0].attackMoves[i].hits[k].damageOnHit = damRe + (isPLayer ? damRe * fightersManager[idFighter].damageLvl / 10 : 2 * enemyLevel);
+                    character.moves[0].attackMoves[i].hits[k].damageOnHit = baseDamage + (isPlayer ? baseDamage * fightersManager[idFighter].damageLvl / 10 : 2 * enemyLevel);
                     character.moves[0].attackMoves[i].hits[k].damageScaling = false;
                 }
             }
@@ -723,33 +723,33 @@ public class FighterMenuManager : MonoBehaviour
 
         // Player: 100 + 15 per health level, so level 2 gives 130. Enemy: 70 + 15 per enemyLevel,
         // so level 9 gives 205.
-        character.lifePoints = (isPLayer ? 100 : 70) + (isPLayer ? 15 * fightersManager[idFighter].healthLvl : 15 * enemyLevel);
+        character.lifePoints = (isPlayer ? 100 : 70) + (isPlayer ? 15 * fightersManager[idFighter].healthLvl : 15 * enemyLevel);
     }
     /// <summary>
     /// Maps hit strength to base damage. Any other strength counts as Light (5).
     /// </summary>
-    int DamageReroll(HitStrengh hStrenght)
+    int BaseDamage(HitStrengh hitStrength)
     {
-        int h = 0;
-        switch (hStrenght)
+        int damage = 0;
+        switch (hitStrength)
         {
             case HitStrengh.Light:
-                h = 5;
+                damage = 5;
                 break;
             case HitStrengh.Medium:
-                h = 10;
+                damage = 10;
                 break;
             case HitStrengh.Heavy:
-                h = 15;
+                damage = 15;
                 break;
             case HitStrengh.Crumple:
-                h = 16;
+                damage = 16;
                 break;
             default:
-                h = 5;
+                damage = 5;
                 break;
         }
-        return h;
+        return damage;
     }
     public void Load()
     {
