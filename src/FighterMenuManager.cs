@@ -118,7 +118,7 @@ public class FighterMenuManager : MonoBehaviour
     {
         for (int i = 0; i < Ufe_Config.characters.Length; i++)
         {
-            GameObject newButton = Instantiate(buttonSelectFighter) as GameObject;
+            GameObject newButton = Instantiate(buttonSelectFighter);
             newButton.GetComponent<SelectFighterButton>().idFighter = i;
 
             newButton.GetComponent<SelectFighterButton>().iconFighter.sprite = Sprite.Create(Ufe_Config.characters[i].profilePictureSmall, new Rect(0, 0, Ufe_Config.characters[i].profilePictureSmall.width, Ufe_Config.characters[i].profilePictureSmall.height), new Vector2(0.5f, 0.5f));
@@ -126,12 +126,12 @@ public class FighterMenuManager : MonoBehaviour
             newButton.transform.localScale = Vector3.one;
             newButton.name += "Fighter_" + i + "_" + Ufe_Config.characters[i].characterName;
 
-            GameObject newPerson = Instantiate(Ufe_Config.characters[i].characterPrefab, personPose.position, personPose.rotation) as GameObject;
+            GameObject newPerson = Instantiate(Ufe_Config.characters[i].characterPrefab, personPose.position, personPose.rotation);
             persons.Add(newPerson);
             newPerson.transform.SetParent(personPose);
             newPerson.SetActive(false);
 
-            GameObject newPersonEnemy = Instantiate(Ufe_Config.characters[i].characterPrefab, personPoseEnemy.position, personPoseEnemy.rotation) as GameObject;
+            GameObject newPersonEnemy = Instantiate(Ufe_Config.characters[i].characterPrefab, personPoseEnemy.position, personPoseEnemy.rotation);
             personsEnemy.Add(newPersonEnemy);
             newPersonEnemy.transform.SetParent (personPoseEnemy);
             newPersonEnemy.SetActive(false);
@@ -223,13 +223,12 @@ public class FighterMenuManager : MonoBehaviour
 
         if (fightersManager[idModelSelected].healthLvl < fightersManager[idModelSelected].healthLvlMax)
         {
-            int i = fightersManager[idModelSelected].healthLvl;
             // statPrice is indexed by the current level: statPrice[i] is the cost of going from
             // level i to i + 1.
-            int p = fightersManager[idModelSelected].statPrice[i];
+            int price = fightersManager[idModelSelected].statPrice[fightersManager[idModelSelected].healthLvl];
 
             buttonHealthUpgrade.interactable = true;
-            buttonHealthUpgrade.GetComponentInChildren<Text>().text = p.ToString();
+            buttonHealthUpgrade.GetComponentInChildren<Text>().text = price.ToString();
             iconMoneyHealth.enabled = true;
         }
         else
@@ -241,11 +240,10 @@ public class FighterMenuManager : MonoBehaviour
 
         if (fightersManager[idModelSelected].damageLvl < fightersManager[idModelSelected].damageLvlMax)
         {
-            int i = fightersManager[idModelSelected].damageLvl;
-            int p = fightersManager[idModelSelected].statPrice[i];
+            int price = fightersManager[idModelSelected].statPrice[fightersManager[idModelSelected].damageLvl];
 
             buttonDamageUpgrade.interactable = true;
-            buttonDamageUpgrade.GetComponentInChildren<Text>().text = p.ToString();
+            buttonDamageUpgrade.GetComponentInChildren<Text>().text = price.ToString();
             iconMoneyDamage.enabled = true;
         }
         else

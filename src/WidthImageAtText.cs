@@ -21,7 +21,6 @@ public class WidthImageAtText : MonoBehaviour
         // Each frame the text is sized to its content and the background to the text plus padding.
         // A 120 by 30 text with padding 20 and 10 gives 140 by 40.
         t.GetComponent<RectTransform>().sizeDelta = new Vector2(t.preferredWidth, t.preferredHeight);
-        Vector2 size = new Vector2(t.preferredWidth + plusWidth, t.preferredHeight + plusHeigh);
-        bg.GetComponent<RectTransform>().sizeDelta = size; ;
+        bg.GetComponent<RectTransform>().sizeDelta = new Vector2(t.preferredWidth + plusWidth, t.preferredHeight + plusHeigh);
     }
 }
