@@ -4,8 +4,8 @@ public class Cheats : MonoBehaviour {
 	public GameObject[] buttons;
 	void Awake () {
 		// The cheat buttons are removed whenever this loads.
-		foreach(GameObject a in buttons){
-			Destroy(a);
+		foreach(GameObject button in buttons){
+			Destroy(button);
 		}
 	}
 	public void AddMoney(){

@@ -60,8 +60,8 @@ public class FighterManager : MonoBehaviour {
 						if(PlayerPrefs.GetInt(idFighterModel+customize[l].customizeOgjectName+k)==0){customize[l].customObjectsBought[k]=false;}else{customize[l].customObjectsBought[k]=true;}
 					}customize[l].customObjectsBought[0]=true;
 					//set selected gameobject
-					foreach(GameObject del in customize[l].customObjects){
-						del.SetActive(false);
+					foreach(GameObject obj in customize[l].customObjects){
+						obj.SetActive(false);
 					}
 					// The saved index must lie within customObjects.
 					customize[l].customObjects[customize[l].idObject].SetActive(true);
@@ -79,8 +79,8 @@ public class FighterManager : MonoBehaviour {
 						if(PlayerPrefs.GetInt("enemy"+idFighterModel+customize[l].customizeOgjectName+k)==0){customize[l].customObjectsBought[k]=false;}else{customize[l].customObjectsBought[k]=true;}
 					}customize[l].customObjectsBought[0]=true;
 					//set selected gameobject
-					foreach(GameObject del in customize[l].customObjects){
-						del.SetActive(false);
+					foreach(GameObject obj in customize[l].customObjects){
+						obj.SetActive(false);
 					}
 					customize[l].customObjects[customize[l].idObject].SetActive(true);
 				}else{customize[l].isExist=false;}

@@ -5,14 +5,13 @@ public class ShowHide : MonoBehaviour {
 	public GameObject btn1;
 	public GameObject btn2;
 
-	bool b;
-	int i;
+	bool anyMenuActive;
 	void Update () {
-		b=false;
+		anyMenuActive=false;
 		// Buttons stay shown while any menu object is active; btn2 may be left unset.
-		foreach(GameObject f in menu){ if(f.activeSelf){b=true;}}
+		foreach(GameObject menuObject in menu){ if(menuObject.activeSelf){anyMenuActive=true;}}
 		
-		if(b==true){
+		if(anyMenuActive==true){
 			if(!btn1.activeSelf){btn1.SetActive(true);}
 			if(btn2!=null&&!btn2.activeSelf){btn2.SetActive(true);}
 		}else{
